@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public struct Ai_DataBase
+{
+    public bool Patrol;
+    public bool Attack;
+    public bool Die;
+    public string TargetID;
+    public string name;
+    public string id;
+    public string type;
+    public string category;
+    public string alignment;
+    public string hitpointsattribute;
+    public float tier;
+    public float HitPoints, maximumhitpoint, armorClass;
+    public int strength;
+    public string strengthString;
+    public int dexterity;
+    public string dexterityString;
+    public int constitution;
+    public string constitutionString;
+    public int wisdom;
+    public string wisdomString;
+    public int charisma;
+    public string charismaString;
+    public int perception;
+    public string perceptionString;
+    public int stealth;
+    public string stealthString;
+    public int darkvision;
+    public string darkvisionString;
+    public int passiveperception;
+    public string passiveperceptionString;
+    public string language;
+    public int challengexp;
+    public string challengexpString;
+    public bool Ai_Enter_PlayerView;
+}
