@@ -1,4 +1,5 @@
 using UnityEngine;
+using IxvaVo;
 
 [ System.Serializable]
 public struct Ability_Dash : iAbility_Action

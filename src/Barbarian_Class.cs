@@ -1,4 +1,5 @@
 using UnityEngine;
+using IxvaVo;
 
 /// <summary>
 /// Reads Barbarian ability keys into the input packet and runs Rage.
@@ -19,6 +20,8 @@ public class Barbarian_Class : MonoBehaviour
     public void Set_Default_Values(GlobalUser globalUser)
     {
         thisGlobalUser = globalUser;
+
+        rage.Set_Default_Values(thisGlobalUser.animator, GameClassName.Barbarian);
 
         // Fifteen slots are allocated, but the shown methods never use this array.
         input_Packet = new float[15];
@@ -68,7 +71,7 @@ public class Barbarian_Class : MonoBehaviour
     /// <summary>
     /// Casts on key press, then advances the cast every call so that it can end.
     /// </summary>
-    void Rage()
+    public void Rage()
     {
         if (Input.GetKeyDown(BARBARIAN_CLASS_DATA.Abilities[0].Click("Rage")))
         {

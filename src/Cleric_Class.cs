@@ -1,4 +1,5 @@
 using UnityEngine;
+using IxvaVo;
 
 /// <summary>
 /// Cleric class holder, and its setup does nothing yet.

@@ -18,8 +18,8 @@ public struct Face_Body_Part_Template_Class
     public Armor_Equipment_Template_Class Equipment;
     public EYE_BODY_PART Right_Eye;
     public EYE_BODY_PART Left_Eye;
-    public Noses_Body_Part_Template_Class Noses;
-    public Mouth_Body_Part_Template_Class Mouth;
+    public NOSE Noses;
+    public MOUTH Mouth;
 }
 [System.Serializable]
 public struct HEAD_RECOVERY_STATS
@@ -76,4 +76,28 @@ public struct Shoulder
     /// Private and not marked for serialization, so it is never saved.
     /// </summary>
     Armor_Equipment_Template_Class Armor_Equipment;
+}
+[System.Serializable]
+public struct Arms_Body_Part_Template_Class
+{
+}
+[System.Serializable]
+public struct Hands_Body_Part_Template_Class
+{
+}
+[System.Serializable]
+public struct Chest_Body_Part_Template_Class
+{
+}
+[System.Serializable]
+public struct Wist_Body_Part_Template_Class
+{
+}
+[System.Serializable]
+public struct Legs_Body_Part_Template_Class
+{
+}
+[System.Serializable]
+public struct Armor_Equipment_Template_Class
+{
 }

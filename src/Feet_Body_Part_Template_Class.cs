@@ -5,3 +5,7 @@ public struct Feet_Body_Part_Template_Class
     public Foot Right_Foot;
     public Foot Left_Foot;
 }
+[System.Serializable]
+public struct Foot
+{
+}

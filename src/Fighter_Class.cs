@@ -1,4 +1,5 @@
 using UnityEngine;
+using IxvaVo;
 
 /// <summary>
 /// Fighter class, which passes movement to the heavy movement controller.

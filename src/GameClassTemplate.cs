@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using IxvaVo;
 
 [CreateAssetMenu(fileName = "Class", menuName = "Template/ClassTemplate")]
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using IxvaVo;
 
 /// <summary>
 /// Scene singleton that owns the shared dictionaries and steps the game book each physics tick.

@@ -17,3 +17,18 @@ public struct Durable_Item_Identity_Template_Class
     public Vector3Template position;
     public Vector3Template rotation;
 }
+[System.Serializable]
+public struct Vector3Template
+{
+    public float x;
+    public float y;
+    public float z;
+}
+[System.Serializable]
+public struct ENTITY_LOCATION
+{
+    public float Zone_Number;
+    public float Zone_Section_Number;
+    public Vector3Template position;
+    public Vector3Template rotation;
+}

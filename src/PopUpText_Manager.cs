@@ -59,9 +59,9 @@ public class PopUpText_Manager : MonoBehaviour
                 // array length.
                 PopUpText_OutOfQue_Count++;
 
-                // Moving the object under this manager is what shows it, because nothing here
-                // activates it.
+                // Moving the object under this manager and activating it shows it.
                 inActiveObject.transform.SetParent(transform);
+                inActiveObject.SetActive(true);
 
 
                 break;

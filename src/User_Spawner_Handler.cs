@@ -2,6 +2,7 @@ using MelvoLor;
 using MelvoLor.Utility;
 using UnityEngine;
 using UnityEngine.AI;
+using IxvaVo;
 
 /// <summary>
 /// Spawns the local player when the scene starts and, while online, spawns and pools remote players

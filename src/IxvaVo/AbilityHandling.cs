@@ -24,6 +24,14 @@ public struct Ability_Stats
     public Damage_Type_Stats_Template_Class damage;
     public DamageResistanceStatConstructor_Class resistance;
 }
+[System.Serializable]
+public struct Damage_Type_Stats_Template_Class
+{
+}
+[System.Serializable]
+public struct DamageResistanceStatConstructor_Class
+{
+}
 namespace IxvaVo {
     /// <summary>
     /// Every ability is set up with its caster's animator and class, then cast and updated.

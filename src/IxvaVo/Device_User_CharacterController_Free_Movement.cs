@@ -1,5 +1,3 @@
-using _3300_MelvoLor;
-using Distortion.PolyWings.Generic.Network;
 using MelvoLor;
 using MelvoLor.Utility;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using _3300_MelvoLor;
 using MelvoLor;
 using System;
 using UnityEngine;

@@ -58,8 +58,8 @@ namespace IxvaVo
                         {
                               request = new GameClient_Data_Download_REQUEST();
 
-                              // Received document values are written into the shared login entity,
-                              // so the game scene can read them after this scene is gone.
+                              // A copy of the login entity's identity (a struct); the locations read
+                              // into it are copied back to the login entity once both are read.
                               livingEntityDataBase = LoginClient._Script._Entity.IdentityData;
 
                               Dratelin_Net._Script.tcpComponent.OnMelvoLorMessageReceived += Tcp_Listener;
@@ -321,8 +321,8 @@ namespace IxvaVo
                   /*  Fetch and set up Global user Inventory Document =================> Order 1*/
                   else if (e.data_type == "Inventory")
                   {
-                        // This writes through LoginClient instead of livingEntityDataBase, though
-                        // both point to the same IdentityData assigned in Start.
+                        // This writes straight into the login entity, of which
+                        // livingEntityDataBase is only a copy.
                         LoginClient._Script._Entity.IdentityData.Inventory.ITEMSID_Array = e.data()["USER_INVENTORY"].str;
 
                         isInventory_Loaded = true;
@@ -372,6 +372,8 @@ namespace IxvaVo
 
                         livingEntityDataBase.Character.GameWorld_Location.BODY_LOCATION.rotation.z = e.data()["USER_CHARACTER_GAMEWORLD_LOCATION_BODY_LOCATION"]["ROTATION"]["z"].f;
 
+
+                        LoginClient._Script._Entity.IdentityData.Character.GameWorld_Location = livingEntityDataBase.Character.GameWorld_Location;
 
                         isBody_Location_Loaded = true;
                         Debug.Log("Body_Location received ==>" + e.data()["USER_CHARACTER_GAMEWORLD_LOCATION_BODY_LOCATION"]["POSITION"].str);

@@ -166,7 +166,7 @@ namespace IxvaVo
                   // component is present.
                   if (_Barbarian_Class != null)
                   {
-                        if (_Entity.IdentityData.Character.Identity.CLASS == GameClassName.NULL)
+                        if (_Entity.IdentityData.Character.Identity.CLASS == GameClassName.None)
                         {
                               _Entity.IdentityData.Character.Identity.CLASS = GameClassName.Barbarian;
                         }
@@ -203,9 +203,17 @@ namespace IxvaVo
 
                         // Movement runs on the input left over from the last frame, and
                         // Update_Device_User_Input only refreshes it afterwards.
-                        device_User_CharacterController_Free_Movement._Update_Free_Movement_(device_User_KeyBoard_Mouse_Input.Keyboard_HorizontalVertical_Input.normalized);
-                        device_User_CharacterController_Free_Movement._Animate();
+                        if (_Entity.IdentityData.Character.Identity.CLASS == GameClassName.Fighter)
+                        {
+                              _Fighter_Class._Update();
+                        }
+                        else
+                        {
+                              device_User_CharacterController_Free_Movement._Update_Free_Movement_(device_User_KeyBoard_Mouse_Input.Keyboard_HorizontalVertical_Input.normalized);
+                              device_User_CharacterController_Free_Movement._Animate();
+                        }
                         device_User_KeyBoard_Mouse_Input.Update_Device_User_Input();
+                        _Barbarian_Class.Rage();
                         deviceUser_Network_Packets_Emitter.Add_Current_Emittable_Transform_Packet(device_User_KeyBoard_Mouse_Input.Keyboard_HorizontalVertical_Input.normalized);
                         _Network_Manager.Emit_Unreliably_UserInput(device_User_KeyBoard_Mouse_Input.inputCache);
                         _Network_Manager.RRT_PING_PONG_FrameRate_TICK();
@@ -287,11 +295,18 @@ namespace IxvaVo
 
             /// <summary>
             /// Only "SnapShot" events are queued, and the network manager handles them later on.
+            /// The snapshot that answers a tick's send is its pong and gives the round-trip time.
             /// </summary>
             void UDP_Listener(string event_name, DratelinNetEvent_UDP udp_e)
             {
                   if (event_name == "SnapShot")
                   {
+                        if (_Network_Manager.Pinging)
+                        {
+                              _Network_Manager.CalculateRTT(System.DateTime.Now);
+                              _Network_Manager.PONG = true;
+                              _Network_Manager.Pinging = false;
+                        }
                         _Network_Manager.Network_UDP_Packets_Recieved_Events.Enqueue(udp_e);
                   }
             }

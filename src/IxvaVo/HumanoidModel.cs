@@ -9,4 +9,7 @@ namespace IxvaVo {
         public HumanoidModel_Leg left_leg;
         public HumanoidModel_Leg right_leg;
     }
+    [System.Serializable]
+    public struct HumanoidModel_Leg {
+    }
 }

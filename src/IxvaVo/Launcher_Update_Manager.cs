@@ -185,11 +185,12 @@ namespace IxvaVo
 
 
     [System.Serializable]
-  public class DATA_Download_REQUEST
+  public class GameClient_Data_Download_REQUEST
     {
         public string event_name;
         public string entity_ID;
         public string data_type;
+        public string request;
     }
 
     public class Launcher_Update_Manager : MonoBehaviour

@@ -54,7 +54,7 @@ namespace IxvaVo {
         public Head_Body_Part_Template_Class Head;
         public Face_Body_Part_Template_Class Face;
         public Neck_Body_Part_Template_Class Neck;
-        public Shoulders_Body_Part_Template_Class Shoulders;
+        public Shoulder Shoulders;
         public Arms_Body_Part_Template_Class Arms;
         public Hands_Body_Part_Template_Class Hands;
         public Chest_Body_Part_Template_Class Chest;

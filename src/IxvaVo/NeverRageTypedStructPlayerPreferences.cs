@@ -1,3 +1,7 @@
 using UnityEngine;
 namespace IxvaVo {
+    [System.Serializable]
+    public struct User_Preference_Data_Utility
+    {
+    }
 }

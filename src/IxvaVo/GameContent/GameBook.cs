@@ -18,11 +18,10 @@ namespace IxvaVo.GameContent
             }
         }
         /// <summary>
-        /// Logs every call while the quest giver ID is not the empty string and both world scripts
-        /// exist.
+        /// Logs every call once a quest giver ID is set and both world scripts exist.
         /// </summary>
         public void Update(){
-            if( QuestGiverNPCID != string.Empty && GameWorld._Script != null && SpawnManager._Script != null ){
+            if( !string.IsNullOrEmpty( QuestGiverNPCID ) && GameWorld._Script != null && SpawnManager._Script != null ){
                 Debug.Log( QuestGiverNPCID + "Ready to give quest" );
             }
         }

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace IxvaVo
+{
+    public class Aim : MonoBehaviour
+    {
+        public GlobalUser thisGlobalUser;
+
+        public void Set_Default_Values(GlobalUser globalUser)
+        {
+            thisGlobalUser = globalUser;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace MelvoLor.Utility
+{
+    public class PoolManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelvoLor.Utility
+{
+    public static class RemoveQuotes_Utility
+    {
+        public static string RemoveQuotes(string str)
+        {
+            return str.Replace("\"", "");
+        }
+    }
+}

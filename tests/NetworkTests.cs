@@ -1,0 +1,132 @@
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using IxvaVo;
+using MelvoLor;
+using Xunit;
+
+/// <summary>
+/// The networking client against a loopback peer of the test's own, which plays the server.
+/// </summary>
+public class NetworkTests : GameTest
+{
+    readonly Peer peer = Peer.Listen();
+
+    public NetworkTests()
+    {
+        Scenes.TcpPort = peer.TcpPort;
+        Scenes.UdpPort = peer.UdpPort;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        peer.Dispose();
+    }
+
+    Dratelin_Net Connect()
+    {
+        Dratelin_Net net = Scenes.Add<Dratelin_Net>("Dratelin_Net", n => { n.tcpPort = Scenes.TcpPort; n.udpPort = Scenes.UdpPort; });
+        Frames(1);
+        peer.Accept();
+        return net;
+    }
+
+    [Fact]
+    public void Messages_reach_the_listeners_and_packets_reach_the_peer_as_JSON()
+    {
+        Dratelin_Net net = Connect();
+        DratelinNetEvent_TCP received = null;
+        net.tcpComponent.OnMelvoLorMessageReceived += (name, e) => received = e;
+        peer.Send(new { event_name = "GetGlobalUserDocument", data_type = "Inventory", USER_INVENTORY = "[1,2]", n = 3 });
+        Assert.True(RunUntil(() => received != null));
+        Assert.Equal("GetGlobalUserDocument", received.event_name);
+        Assert.Equal("Inventory", received.data_type);
+        Assert.Equal("[1,2]", received.data()["USER_INVENTORY"].str);
+        Assert.Equal(3f, received.data()["n"].f);
+        Assert.Null(received.data()["absent"]);
+
+        net.Emit(new GameClient_Data_Download_REQUEST { event_name = "GameClient_GameBook_Message", request = "GetNpcDocument", entity_ID = "Deva", data_type = "Quests" });
+        JObject request = peer.Receive("GameClient_GameBook_Message");
+        Assert.Equal("GetNpcDocument", (string)request["request"]);
+        Assert.Equal("Deva", (string)request["entity_ID"]);
+
+        DratelinNet_UDP_GlobalUserInput_Packet packet = new DratelinNet_UDP_GlobalUserInput_Packet { event_name = "GlobalUserInput", PkgNo = 2 };
+        packet.pos[1] = 1.5f;
+        net.udpComponnet.Send(packet);
+        JObject datagram = peer.ReceiveUdp("GlobalUserInput");
+        Assert.Equal(2f, (float)datagram["PkgNo"]);
+        Assert.Equal(1.5f, (float)datagram["pos"][1]);
+        Assert.Equal(4, ((JArray)datagram["abilities"]).Count);
+    }
+
+    [Fact]
+    public void Udp_authentication_times_out_without_an_answer_and_succeeds_with_one()
+    {
+        Connect();
+        LoginClient login = Scenes.Add<LoginClient>("LoginClient", l => l.CurrentUser_UniqueID = "A");
+        Dratelin_Net_Udp_Authenticator authenticator = Scenes.Add<Dratelin_Net_Udp_Authenticator>("Authenticator");
+        Frames(1);
+        Assert.Equal("A", (string)peer.ReceiveUdp("Udp_Authentication")["_id"]);
+        Frames(210);
+        Assert.True(authenticator.isConnectionTimeOut);
+
+        authenticator = Scenes.Add<Dratelin_Net_Udp_Authenticator>("Authenticator");
+        Frames(1);
+        peer.ReceiveUdp("Udp_Authentication");
+        peer.SendUdp(new { event_name = "Udp_Authenticated" });
+        Assert.True(RunUntil(() => authenticator.isAuthenticated, 0.01f));
+        Frames(210);
+        Assert.False(authenticator.isConnectionTimeOut);
+    }
+
+    /// <summary>
+    /// The device user "A" online in the game scene, with remote user "B" spawned by the peer.
+    /// </summary>
+    GlobalUser SpawnWithRemote(out Entity remote)
+    {
+        Connect();
+        Scenes.Add<Launcher_Update_Manager>("Launcher_Update_Manager", u => u.gameWorld_Dictionaries = Scenes.LoadAsset<GameWorld_Dictionaries>("GameWorld_Dictionaries"));
+        Scenes.Add<LoginClient>("LoginClient", l => { l.CurrentUser_UniqueID = "A"; l.CurrentUser_NAME = "Alice"; });
+        SceneManager.LoadScene(Scenes.GameScene);
+        Frames(2);
+        peer.Receive("Spawn_Server_User");
+        peer.Send(new { event_name = "Spawn_User", Entity_USER_ACCOUNT_NAME = "Bob", Entity_id = "B", Entity_BODY_LOCATION = new { POSITION = new { x = 1, y = 0, z = 1 }, ROTATION = new { x = 0, y = 0, z = 0 } } });
+        Assert.True(RunUntil(() => GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.ContainsKey("B")));
+        remote = GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary["B"];
+        Assert.True(RunUntil(() => peer.Udp.Available > 0));
+        peer.ReceiveUdp("GlobalUserInput");
+        return GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary["A"].thisGlobalUser;
+    }
+
+    void SendSnapShot(int seqNo, float z)
+    {
+        peer.SendUdp(new { event_name = "SnapShot", SeqNo = seqNo, SS_Sz = 2, SnapShot_Array = new object[] { "B", new { Public_ID = "B", PosH_Sz = 1, Pos_History = new[] { new[] { 1f, 0f, z } } } } });
+    }
+
+    [Fact]
+    public void Snapshots_are_taken_in_order_and_once_each()
+    {
+        GlobalUser alice = SpawnWithRemote(out Entity remote);
+        SendSnapShot(2, 9);
+        SendSnapShot(1, 2);
+        SendSnapShot(1, 8);
+        SendSnapShot(2, 3);
+        Assert.True(RunUntil(() => remote.transform.position.z == 3));
+        Frames(20);
+        Assert.Equal(3f, remote.transform.position.z);
+        Assert.Equal(3f, alice._Network_Manager.inComing_UDP_PacketContainer.expectedSeqNo);
+    }
+
+    [Fact]
+    public void Snapshot_removes_a_user_that_is_no_longer_connected_and_a_stopped_listener_stays()
+    {
+        GlobalUser alice = SpawnWithRemote(out Entity remote);
+        peer.Send(new { event_name = "Disconnect_GlobalUser", Entity_id = "B" });
+        Assert.True(RunUntil(() => !remote.thisGlobalUser.isConnected));
+        SendSnapShot(1, 7);
+        Assert.True(RunUntil(() => !GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.ContainsKey("B")));
+        Assert.Equal(1f, remote.transform.position.z);
+        Assert.Equal(1, remote._Network_Listener._Current_Entity_SnapShotData.Pos_History.Count);
+    }
+}
