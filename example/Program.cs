@@ -27,7 +27,7 @@ public static class Program
         float seconds = float.Parse(args.Length > (offline ? 1 : 2) ? args[offline ? 1 : 2] : "40", CultureInfo.InvariantCulture);
 
         SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
-        Scenes.Build(offline ? Scenes.GameScene : Scenes.Launcher);
+        SceneManager.LoadScene(offline ? Scenes.GameScene : Scenes.Launcher);
 
         Stopwatch clock = Stopwatch.StartNew();
         double last = 0;
@@ -76,7 +76,6 @@ public static class Program
             }
             Hold(KeyCode.W, t > 2 && t < 6);
             Hold(KeyCode.LeftShift, t > 4 && t < 6);
-            Hold(KeyCode.D, t > 6 && t < 7);
             Hold(KeyCode.R, t > 8 && t < 8.2f);
             if (t >= printed + 1)
             {

@@ -127,6 +127,6 @@ public class NetworkTests : GameTest
         SendSnapShot(1, 7);
         Assert.True(RunUntil(() => !GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.ContainsKey("B")));
         Assert.Equal(1f, remote.transform.position.z);
-        Assert.Equal(1, remote._Network_Listener._Current_Entity_SnapShotData.Pos_History.Count);
+        Assert.Single(remote._Network_Listener._Current_Entity_SnapShotData.Pos_History);
     }
 }
