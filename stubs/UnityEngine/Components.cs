@@ -11,12 +11,6 @@ public class Transform : Component
     internal Transform parentT;
     internal readonly List<Transform> children = new List<Transform>();
 
-    public Vector3 localPosition
-    {
-        get => localPos;
-        set => localPos = value;
-    }
-
     public Vector3 position
     {
         get => parentT == null ? localPos : parentT.TransformPoint(localPos);
@@ -210,8 +204,6 @@ public class Animator : Behaviour
     public string GetCurrentState(int layer) => states.TryGetValue(layer, out string state) ? state : null;
 
     public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
-
-    public float GetLayerWeight(int layerIndex) => layerWeights.TryGetValue(layerIndex, out float weight) ? weight : layerIndex == 0 ? 1f : 0f;
 
     // With an avatar: the descendant named like the bone ("LeftToes"), or null.
     public Transform GetBoneTransform(HumanBodyBones humanBoneId)

@@ -18,7 +18,7 @@ public enum KeyCode
     Mouse0 = 323, Mouse1, Mouse2
 }
 
-// Keys change state at once; GetKeyDown/GetKeyUp stay true until the end of the next frame.
+// Keys change state at once; GetKeyDown/GetMouseButtonUp stay true until the end of the next frame.
 public static class Input
 {
     private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
@@ -28,8 +28,6 @@ public static class Input
 
     public static bool GetKey(KeyCode key) => held.Contains(key);
     public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-    public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-    public static bool GetMouseButton(int button) => held.Contains(MouseKey(button));
     public static bool GetMouseButtonDown(int button) => down.Contains(MouseKey(button));
     public static bool GetMouseButtonUp(int button) => up.Contains(MouseKey(button));
 
@@ -127,6 +125,5 @@ public static class Time
 public static class Debug
 {
     public static void Log(object message) => Console.Out.WriteLine(message?.ToString() ?? "Null");
-    public static void LogWarning(object message) => Console.Out.WriteLine(message?.ToString() ?? "Null");
     public static void LogError(object message) => Console.Error.WriteLine(message?.ToString() ?? "Null");
 }

@@ -188,11 +188,7 @@ public struct Color
     }
 
     public static Color white => new Color(1f, 1f, 1f);
-    public static Color black => new Color(0f, 0f, 0f);
     public static Color red => new Color(1f, 0f, 0f);
-    public static Color green => new Color(0f, 1f, 0f);
-    public static Color blue => new Color(0f, 0f, 1f);
-    public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f);
     public static Color clear => new Color(0f, 0f, 0f, 0f);
 }
 

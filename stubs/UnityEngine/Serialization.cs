@@ -125,18 +125,6 @@ public static class JsonUtility
         return obj == null || (obj is Object o && o == null) ? "" : ObjectToken(obj, 0).ToString(prettyPrint ? Formatting.Indented : Formatting.None);
     }
 
-    public static T FromJson<T>(string json)
-    {
-        if (typeof(Object).IsAssignableFrom(typeof(T)))
-        {
-            throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + "'.");
-        }
-        object instance = Serialization.New(typeof(T));
-        Serialization.ApplyDefaults(instance, 0);
-        FromJsonOverwrite(json, instance);
-        return (T)instance;
-    }
-
     // Sets only the fields present in the JSON; nested classes and structs are overwritten in place.
     // An empty or malformed document throws an ArgumentException.
     public static void FromJsonOverwrite(string json, object objectToOverwrite)
@@ -297,11 +285,7 @@ public static class PlayerPrefs
 
     public static void SetString(string key, string value) => Change(v => v[key] = value ?? "");
 
-    public static void DeleteKey(string key) => Change(v => v.Remove(key));
-
     public static void DeleteAll() => Change(v => v.Clear());
-
-    public static void Save() => Change(v => { });
 
     internal static void DropCache()
     {

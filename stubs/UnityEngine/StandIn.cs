@@ -18,7 +18,7 @@ public static class StandIn
     // Sends OnApplicationQuit to the enabled behaviours of active objects.
     public static void Quit() => Engine.Quit();
 
-    // Keys change state at once; GetKeyDown/GetKeyUp stay true until the end of the next Step.
+    // Keys change state at once; GetKeyDown/GetMouseButtonUp stay true until the end of the next Step.
     public static void PressKey(KeyCode key) => Input.Press(key);
 
     public static void ReleaseKey(KeyCode key) => Input.Release(key);
@@ -43,9 +43,6 @@ public static class StandIn
     // Destroys every GameObject and ScriptableObject at once (no messages), drops pending work, input
     // and the PlayerPrefs cache, zeroes time and opens a fresh scene. sceneLoaded keeps its handlers.
     public static void Reset(string sceneName = "") => Engine.Reset(sceneName);
-
-    // The live objects of the scenes (DontDestroyOnLoad ones included), in creation order.
-    public static IReadOnlyList<GameObject> Objects => Engine.gameObjects.FindAll(Engine.IsLive);
 }
 
 internal static class Engine
