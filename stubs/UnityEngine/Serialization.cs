@@ -118,11 +118,9 @@ public static class JsonUtility
 {
     private const int MaxDepth = 10;
 
-    public static string ToJson(object obj) => ToJson(obj, false);
-
-    public static string ToJson(object obj, bool prettyPrint)
+    public static string ToJson(object obj)
     {
-        return obj == null || (obj is Object o && o == null) ? "" : ObjectToken(obj, 0).ToString(prettyPrint ? Formatting.Indented : Formatting.None);
+        return obj == null || (obj is Object o && o == null) ? "" : ObjectToken(obj, 0).ToString(Formatting.None);
     }
 
     // Sets only the fields present in the JSON; nested classes and structs are overwritten in place.
