@@ -34,6 +34,8 @@ public static class Program
         float gameSceneStart = -1;
         int printed = 0;
         bool playClicked = false;
+        bool menuShown = false;
+        int turned = 0;
         while (clock.Elapsed.TotalSeconds < seconds)
         {
             Thread.Sleep(16);
@@ -62,20 +64,28 @@ public static class Program
                 gameSceneStart = Time.time;
             }
             float t = Time.time - gameSceneStart;
-            if (offline && t > 1 && !Scenes.AbilitiesMenu.AbilitiesMenuPanel.activeSelf && printed == 0)
+            Hold(KeyCode.Escape, offline && t > 1 && !menuShown);
+            Abilities_Menu_Ui_Panel menu = UiManager._Script.abilities_Menu_Ui_Panel;
+            if (menu.AbilitiesMenuPanel.activeSelf && !menuShown)
             {
-                Scenes.AbilitiesMenu.onClick_Escape_Button();
-                Screen("Abilities menu open: " + Scenes.AbilitiesMenu.AbilitiesMenuPanel.activeSelf);
-                for (int i = 0; i < Scenes.AbilitiesMenu.slots.Count; i++)
+                menuShown = true;
+                Screen("Escape pressed: abilities menu open");
+                for (int i = 0; i < menu.slots.Count; i++)
                 {
-                    if (Scenes.AbilitiesMenu.slots[i].abilityPower_imagee.sprite != null)
+                    if (menu.slots[i].abilityPower_imagee.sprite != null)
                     {
-                        Screen("  slot " + i + ": " + Scenes.AbilitiesMenu.slots[i].abilityPower_imagee.sprite.name);
+                        Screen("  slot " + i + ": " + menu.slots[i].abilityPower_imagee.sprite.name);
                     }
                 }
             }
-            Hold(KeyCode.W, t > 2 && t < 6);
+            Hold(KeyCode.W, (t > 2 && t < 6) || (t > 7 && t < 10));
             Hold(KeyCode.LeftShift, t > 4 && t < 6);
+            if (t > 6.5f && turned < 90)
+            {
+                StandIn.MoveMouse(10, 0);
+                turned += 10;
+                if (turned == 90) Screen("mouse moved: camera turned 90 degrees, walking on with W");
+            }
             Hold(KeyCode.R, t > 8 && t < 8.2f);
             if (t >= printed + 1)
             {

@@ -22,7 +22,6 @@ public static class Scenes
     public static int UdpPort = 7701;
 
     public static Button LoginButton;
-    public static Abilities_Menu_Ui_Panel AbilitiesMenu;
 
     /// <summary>
     /// Builds the named scene; the engine does this when SceneManager.sceneLoaded names it.
@@ -123,17 +122,20 @@ public static class Scenes
 
         Camera camera = Add<Camera>("Main Camera");
         Canvas canvas = Add<Canvas>("Canvas", c => c.worldCamera = camera);
-        Add<UiManager>("UiManager", ui => ui.canvas = canvas);
-
-        AbilitiesMenu = new Abilities_Menu_Ui_Panel { AbilitiesMenuPanel = new GameObject("AbilitiesMenuPanel"), slots = new List<Ability_Slot>() };
-        AbilitiesMenu.AbilitiesMenuPanel.transform.SetParent(canvas.transform);
+        Abilities_Menu_Ui_Panel abilitiesMenu = new Abilities_Menu_Ui_Panel { AbilitiesMenuPanel = new GameObject("AbilitiesMenuPanel"), slots = new List<Ability_Slot>() };
+        abilitiesMenu.AbilitiesMenuPanel.transform.SetParent(canvas.transform);
         for (int i = 0; i < 27; i++)
         {
             Image icon = Add<Image>("AbilitySlot" + i);
-            icon.transform.SetParent(AbilitiesMenu.AbilitiesMenuPanel.transform);
-            AbilitiesMenu.slots.Add(new Ability_Slot { abilityPower_imagee = icon });
+            icon.transform.SetParent(abilitiesMenu.AbilitiesMenuPanel.transform);
+            abilitiesMenu.slots.Add(new Ability_Slot { abilityPower_imagee = icon });
         }
-        AbilitiesMenu.AbilitiesMenuPanel.SetActive(false);
+        abilitiesMenu.AbilitiesMenuPanel.SetActive(false);
+        Add<UiManager>("UiManager", ui =>
+        {
+            ui.canvas = canvas;
+            ui.abilities_Menu_Ui_Panel = abilitiesMenu;
+        });
     }
 
     /// <summary>

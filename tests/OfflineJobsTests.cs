@@ -115,24 +115,33 @@ public class OfflineJobsTests : GameTest
         Assert.Equal(0, task.taskActionKeys[0].isDone);
     }
 
+    static Abilities_Menu_Ui_Panel Menu { get { return UiManager._Script.abilities_Menu_Ui_Panel; } }
+
+    static void PressEscape()
+    {
+        StandIn.PressKey(KeyCode.Escape);
+        Frames(1);
+        StandIn.ReleaseKey(KeyCode.Escape);
+    }
+
     [Fact]
-    public void Abilities_menu_toggles_shows_the_Barbarian_icons_hides_on_back_and_drags()
+    public void Escape_toggles_the_abilities_menu_with_the_Barbarian_icons_and_back_and_drag_reach_it()
     {
         SpawnOffline();
-        GameObject panel = Scenes.AbilitiesMenu.AbilitiesMenuPanel;
-        Scenes.AbilitiesMenu.onClick_Escape_Button();
+        GameObject panel = Menu.AbilitiesMenuPanel;
+        PressEscape();
         Assert.True(panel.activeSelf);
-        Assert.Equal("Rage", Scenes.AbilitiesMenu.slots[0].abilityPower_imagee.sprite.name);
-        Assert.Equal("Sprint", Scenes.AbilitiesMenu.slots[26].abilityPower_imagee.sprite.name);
-        Assert.Null(Scenes.AbilitiesMenu.slots[2].abilityPower_imagee.sprite);
+        Assert.Equal("Rage", Menu.slots[0].abilityPower_imagee.sprite.name);
+        Assert.Equal("Sprint", Menu.slots[26].abilityPower_imagee.sprite.name);
+        Assert.Null(Menu.slots[2].abilityPower_imagee.sprite);
 
-        Scenes.AbilitiesMenu.onClick_Escape_Button();
+        PressEscape();
         Assert.False(panel.activeSelf);
-        Scenes.AbilitiesMenu.onClick_Escape_Button();
-        Scenes.AbilitiesMenu.onClick_Back_Button();
+        PressEscape();
+        UiManager._Script.onClick_AbilitiesMenu_Back_Button();
         Assert.False(panel.activeSelf);
 
-        Scenes.AbilitiesMenu.onMouseDrag(new PointerEventData(null) { position = new Vector2(120, 40) });
+        UiManager._Script.onMouseDrag_AbilitiesMenu(new PointerEventData(null) { position = new Vector2(120, 40) });
         Assert.Equal(new Vector3(120, 40, 0), panel.transform.position);
     }
 
@@ -141,9 +150,9 @@ public class OfflineJobsTests : GameTest
     {
         GlobalUser user = SpawnOffline();
         user.GetComponent<Barbarian_Class>().BARBARIAN_CLASS_DATA.Abilities.RemoveAt(26);
-        Scenes.AbilitiesMenu.onClick_Escape_Button();
-        Assert.True(Scenes.AbilitiesMenu.AbilitiesMenuPanel.activeSelf);
-        Assert.Null(Scenes.AbilitiesMenu.slots[0].abilityPower_imagee.sprite);
+        PressEscape();
+        Assert.True(Menu.AbilitiesMenuPanel.activeSelf);
+        Assert.Null(Menu.slots[0].abilityPower_imagee.sprite);
     }
 
     [Fact]

@@ -181,6 +181,29 @@ public class OnlineJobsTests : GameTest
     }
 
     [Fact]
+    public void Camera_turns_with_the_mouse_and_the_keys_walk_relative_to_it()
+    {
+        GlobalUser alice = Play("Alice", "alice@example.com");
+        StandIn.PressKey(KeyCode.W);
+        StandIn.PressKey(KeyCode.D);
+        Frames(50);
+        Assert.InRange(alice.transform.eulerAngles.y, 134f, 136f);
+        Frames(50);
+        Assert.InRange(alice.transform.eulerAngles.y, 134f, 136f);
+
+        StandIn.ReleaseKey(KeyCode.D);
+        StandIn.MoveMouse(90, 0);
+        Frames(1);
+        Assert.Equal(180f, alice._NetworkCamera.transform.eulerAngles.y, 3);
+        Frames(50);
+        Assert.InRange(alice.transform.eulerAngles.y, 179f, 181f);
+
+        StandIn.MoveMouse(0, -1000);
+        Frames(1);
+        Assert.Equal(85f, alice._NetworkCamera.pitch);
+    }
+
+    [Fact]
     public void Fighter_moves_with_heavy_movement_and_raises_the_shield_in_combat()
     {
         LogIn("Alice", "alice@example.com");

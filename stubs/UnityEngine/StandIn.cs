@@ -11,8 +11,8 @@ namespace UnityEngine;
 
 public static class StandIn
 {
-    // One frame: Start (once), Update, FixedUpdate per elapsed fixed step, coroutines, then pending
-    // Destroys and a pending scene load.
+    // One frame: Start (once), Update, FixedUpdate per elapsed fixed step, LateUpdate, coroutines,
+    // then pending Destroys and a pending scene load.
     public static void Step(float deltaTime) => Engine.Step(deltaTime);
 
     // Sends OnApplicationQuit to the enabled behaviours of active objects.
@@ -481,6 +481,7 @@ internal static class Engine
             SendToStarted(behaviours, "FixedUpdate");
         }
         Time.deltaTime = deltaTime;
+        SendToStarted(behaviours, "LateUpdate");
         RunCoroutines();
         FlushDestroys();
         if (SceneManager.pendingLoad != null)
