@@ -25,8 +25,6 @@ namespace IxvaVo
         /// </summary>
         void LateUpdate()
         {
-            if (thisGlobalUser == null) return;
-
             Device_User_KeyBoard_Mouse_Input input = thisGlobalUser.device_User_KeyBoard_Mouse_Input;
             yaw += input.MouseInput.x * input.Mouse_Input_Sensitivity.x;
             pitch = Mathf.Clamp(pitch - input.MouseInput.y * input.Mouse_Input_Sensitivity.y, pitchMinMax.x, pitchMinMax.y);
