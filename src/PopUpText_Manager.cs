@@ -80,13 +80,12 @@ public class PopUpText_Manager : MonoBehaviour
                 if(activeObject.activeInHierarchy == true)
                 {
                     activeObject.SetActive(false);
-                    // Reset inside the loop, so with no active object the count stays full and
-                    // every later call still finds it equal.
-                    PopUpText_OutOfQue_Count = 0;
 
                     activeObject.transform.SetParent(PopUpText_Ref_Parent);
                 }
             }
+            // Reset after the loop, so the count is cleared even when no object is still active.
+            PopUpText_OutOfQue_Count = 0;
         }
     }
 

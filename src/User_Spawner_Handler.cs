@@ -83,6 +83,12 @@ public class User_Spawner_Handler : MonoBehaviour
             var global_playername =  e.data()["Entity_USER_ACCOUNT_NAME"].str;
             var global_id =  e.data()["Entity_id"].str;
 
+            // A user already in the world is not spawned again, so no object is taken for it.
+            if(GameWorld._Script == null || GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.ContainsKey(global_id))
+            {
+                return;
+            }
+
             Vector3Template spawnPosition = new Vector3Template();
             spawnPosition.x = e.data()["Entity_BODY_LOCATION"]["POSITION"]["x"].f;
             spawnPosition.y = e.data()["Entity_BODY_LOCATION"]["POSITION"]["y"].f;
@@ -108,8 +114,6 @@ public class User_Spawner_Handler : MonoBehaviour
             }
             else
             {
-                // When SpawnGlobalUser returns early for a known ID, a dequeued or new object
-                // stays active but is never registered.
                 obj = Instantiate(gameWorldObjectsDataBase.globalUserPrefab);
             }
 
@@ -130,8 +134,9 @@ public class User_Spawner_Handler : MonoBehaviour
                     thisGlobalUser.isConnected = false;
                     thisGlobalUser.isSpawn_Completed = false;
 
-                    // The user is still in the users dictionary after pooling, so a later
-                    // Spawn_User with the same ID returns early in SpawnGlobalUser.
+                    // The user leaves the users dictionary, so a later Spawn_User with the same ID
+                    // spawns it again.
+                    GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.Remove(e.data()["Entity_id"].str);
                     SpawnManager._Script.GameObjectsDataBaseTemplate.globalUserPrefab_SpawnPool.Enqueue(thisGlobalUser.gameObject);
 
                     thisGlobalUser.transform.SetParent(this.transform);
@@ -183,7 +188,7 @@ public class User_Spawner_Handler : MonoBehaviour
         newGlobalUser._Entity = newGlobalUser.GetComponent<Entity>();
 
         //First we make sure that we can spawn local users that havent logged in..
-        if((isOnline == true && ID == LoginClient._Script.CurrentUser_UniqueID) || LoginClient._Script == null)
+        if((isOnline == true && ID == LoginClient._Script.CurrentUser_UniqueID) || isOnline == false)
         {
             newGlobalUser.isDeviceUser = true;
         }

@@ -91,12 +91,17 @@ public class NetworkTests : GameTest
         SceneManager.LoadScene(Scenes.GameScene);
         Frames(2);
         peer.Receive("Spawn_Server_User");
-        peer.Send(new { event_name = "Spawn_User", Entity_USER_ACCOUNT_NAME = "Bob", Entity_id = "B", Entity_BODY_LOCATION = new { POSITION = new { x = 1, y = 0, z = 1 }, ROTATION = new { x = 0, y = 0, z = 0 } } });
+        SendSpawnUser("B", "Bob");
         Assert.True(RunUntil(() => GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.ContainsKey("B")));
         remote = GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary["B"];
         Assert.True(RunUntil(() => peer.Udp.Available > 0));
         peer.ReceiveUdp("GlobalUserInput");
         return GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary["A"].thisGlobalUser;
+    }
+
+    void SendSpawnUser(string id, string name)
+    {
+        peer.Send(new { event_name = "Spawn_User", Entity_USER_ACCOUNT_NAME = name, Entity_id = id, Entity_BODY_LOCATION = new { POSITION = new { x = 1, y = 0, z = 1 }, ROTATION = new { x = 0, y = 0, z = 0 } } });
     }
 
     void SendSnapShot(int seqNo, float z)
@@ -119,14 +124,73 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
-    public void Snapshot_removes_a_user_that_is_no_longer_connected_and_a_stopped_listener_stays()
+    public void Snapshot_removes_a_user_that_is_no_longer_connected_and_does_not_move_it()
     {
         GlobalUser alice = SpawnWithRemote(out Entity remote);
-        peer.Send(new { event_name = "Disconnect_GlobalUser", Entity_id = "B" });
-        Assert.True(RunUntil(() => !remote.thisGlobalUser.isConnected));
+        remote.thisGlobalUser.isConnected = false;
         SendSnapShot(1, 7);
         Assert.True(RunUntil(() => !GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.ContainsKey("B")));
         Assert.Equal(1f, remote.transform.position.z);
         Assert.Single(remote._Network_Listener._Current_Entity_SnapShotData.Pos_History);
+    }
+
+    [Fact]
+    public void Remote_user_spawns_again_after_a_disconnect_and_a_repeated_spawn_takes_no_pooled_object()
+    {
+        SpawnWithRemote(out Entity remote);
+        peer.Send(new { event_name = "Disconnect_GlobalUser", Entity_id = "B" });
+        Assert.True(RunUntil(() => !remote.gameObject.activeSelf));
+        SendSpawnUser("A", "Alice");
+        SendSpawnUser("B", "Bob");
+        Assert.True(RunUntil(() => remote.thisGlobalUser.isConnected));
+        Assert.Same(remote, GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary["B"]);
+        Assert.True(remote.gameObject.activeSelf);
+        Assert.Empty(SpawnManager._Script.GameObjectsDataBaseTemplate.globalUserPrefab_SpawnPool);
+    }
+
+    [Fact]
+    public void Login_client_with_no_user_spawns_the_offline_player_as_the_device_user()
+    {
+        Connect();
+        Scenes.Add<LoginClient>("LoginClient");
+        SceneManager.LoadScene(Scenes.GameScene);
+        Frames(2);
+        GlobalUser user = GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary[SpawnManager._Script.offlinePlayerID].thisGlobalUser;
+        Assert.True(user.isDeviceUser && !user.isConnected);
+        Assert.NotNull(user._NetworkCamera);
+    }
+
+    /// <summary>
+    /// Nine frames of 0.25 s: a tick every 0.4 s comes each third frame, one every 0.8 s each fifth.
+    /// </summary>
+    [Fact]
+    public void Every_input_goes_out_in_batches_of_four_and_the_lag_mode_ticks_less_often()
+    {
+        Connect();
+        DratelinNet_GameClient_IO_Manager manager = new DratelinNet_GameClient_IO_Manager();
+        manager.Set_Default_Values(false, null);
+        for (int i = 0; i < 8; i++)
+        {
+            manager.Emit_Unreliably_UserInput(new DratelinNet_UDP_GlobalUserInput_Packet { event_name = "GlobalUserInput", pos = new[] { (float)i, 0f, 0f } });
+        }
+        int Ticks(NeverRageGameClient_FPS mode)
+        {
+            manager.client_FPS = mode;
+            int ticks = 0;
+            for (int frame = 0; frame < 9; frame++)
+            {
+                StandIn.Step(0.25f);
+                manager.RRT_PING_PONG_FrameRate_TICK();
+                ticks += manager.Pinging ? 1 : 0;
+                manager.Pinging = false;
+            }
+            return ticks;
+        }
+        Assert.Equal(3, Ticks(NeverRageGameClient_FPS.SixtyFPS));
+        for (int i = 0; i < 8; i++)
+        {
+            Assert.Equal(i, (float)peer.ReceiveUdp("GlobalUserInput")["pos"][0]);
+        }
+        Assert.Equal(1, Ticks(NeverRageGameClient_FPS.ThirtyFPS));
     }
 }

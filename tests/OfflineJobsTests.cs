@@ -176,6 +176,13 @@ public class OfflineJobsTests : GameTest
         Assert.False(first.gameObject.activeSelf || manager.PopUpText_Objects[1].activeSelf);
         Assert.Equal(0, manager.PopUpText_OutOfQue_Count);
         Assert.Same(manager.PopUpText_Ref_Parent, first.transform.parent);
+
+        manager.ShowPopUpText(1, Color.white);
+        manager.ShowPopUpText(2, Color.white);
+        first.gameObject.SetActive(false);
+        manager.PopUpText_Objects[1].SetActive(false);
+        Frames(1);
+        Assert.Equal(0, manager.PopUpText_OutOfQue_Count);
     }
 
     [Fact]
@@ -230,6 +237,13 @@ public class OfflineJobsTests : GameTest
         Zone1_Intro_DialogueTemplate dialogue = Scenes.Add<Zone1_Intro_DialogueTemplate>("Dialogue");
         Assert.StartsWith("Use WASD to move", dialogue.MovementInstruction1);
         Assert.Equal("I am Garyx, The Guardian Angel of Flames", dialogue.GuardianEmber_TutorialText2);
+        Assert.Same(dialogue, Zone1_Intro_DialogueTemplate._Script);
+
+        Zone1_Intro_DialogueTemplate copy = Scenes.Add<Zone1_Intro_DialogueTemplate>("Copy");
+        dialogue.gameObject.SetActive(false);
+        dialogue.gameObject.SetActive(true);
+        Frames(1);
+        Assert.True(dialogue != null && copy == null);
         Assert.Same(dialogue, Zone1_Intro_DialogueTemplate._Script);
     }
 

@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using IxvaVo;
 using IxvaVo.GameContent;
 using MelvoLor;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
@@ -18,6 +19,25 @@ public class OnlineJobsTests : GameTest
     }
 
     static GameWorld_Dictionaries Data { get { return Launcher_Update_Manager._Script.gameWorld_Dictionaries; } }
+
+    /// <summary>
+    /// The server stand-in again, on the given data.
+    /// </summary>
+    void RestartServer(JObject data)
+    {
+        server.Dispose();
+        string path = Path.Combine(Path.GetTempPath(), "server-" + System.Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(path, data.ToString());
+        server = new GameServer.Server(path);
+        server.Start(0, 0);
+        Scenes.TcpPort = server.TcpPort;
+        Scenes.UdpPort = server.UdpPort;
+    }
+
+    static JObject ServerData()
+    {
+        return JObject.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "ServerData.json")));
+    }
 
     [Fact]
     public void Login_gets_the_users_ID_and_caches_it_and_a_refused_login_shows_the_message()
@@ -38,14 +58,18 @@ public class OnlineJobsTests : GameTest
     }
 
     [Fact]
-    public void Major_update_installs_the_NPC_quests_and_enables_Play()
+    public void Major_update_installs_each_NPCs_own_quests_and_enables_Play()
     {
+        JObject data = ServerData();
+        ((JArray)data["npcs"]).Add(JObject.FromObject(new { id = "Garyx", quest = new { _id = "1.2", title = "Flames", lore = "", summary = "", task = new object[0] } }));
+        RestartServer(data);
         LogIn("Alice", "alice@example.com");
-        Assert.True(RunUntil(() => Data.GameWorld_NPCEntities_Dictionary.ContainsKey("Deva") && Data.GameWorld_NPCEntities_Dictionary["Deva"].IdentityData.Quests.Count == 1));
+        Assert.True(RunUntil(() => Data.GameWorld_NPCEntities_Dictionary.Count == 2 && Data.GameWorld_NPCEntities_Dictionary.Values.All(npc => npc.IdentityData.Quests.Count == 1)));
         Quest quest = Data.GameWorld_NPCEntities_Dictionary["Deva"].IdentityData.Quests[0];
         Assert.Equal("1", quest.Chapter);
         Assert.Equal("1", quest.Page);
         Assert.Equal("First Steps", quest.Title);
+        Assert.Equal("Flames", Data.GameWorld_NPCEntities_Dictionary["Garyx"].IdentityData.Quests[0].Title);
         Assert.Equal("NPC", Data.GameWorld_NPCEntities_Dictionary["Deva"].IdentityData.TYPE);
         Assert.True(Data.gameUpdates.ContainsKey("1.0.0"));
     }
@@ -53,12 +77,9 @@ public class OnlineJobsTests : GameTest
     [Fact]
     public void Patch_update_enables_nothing()
     {
-        server.Dispose();
-        string data = Path.Combine(Path.GetTempPath(), "patch-server.json");
-        File.WriteAllText(data, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "ServerData.json")).Replace("\"1.1.0\"", "\"1.0.0\""));
-        server = new GameServer.Server(data);
-        server.Start(0, 0);
-        Scenes.TcpPort = server.TcpPort;
+        JObject data = ServerData();
+        data["game_version"] = "1.0.0";
+        RestartServer(data);
         Scenes.BuildLauncher();
         Frames(1);
         StringWriter log = CaptureLog();
@@ -176,8 +197,10 @@ public class OnlineJobsTests : GameTest
 
         StandIn.ReleaseKey(KeyCode.LeftShift);
         StandIn.PressKey(KeyCode.R);
+        StandIn.MoveMouse(0.1234f, -0.5678f);
         Frames(1);
         Assert.Equal(1f, alice.device_User_KeyBoard_Mouse_Input.inputCache.abilities[0]);
+        Assert.Equal(new[] { 0.12f, -0.57f }, alice.device_User_KeyBoard_Mouse_Input.inputCache.Mouse);
     }
 
     [Fact]

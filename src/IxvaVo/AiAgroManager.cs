@@ -7,8 +7,7 @@ namespace IxvaVo
         public static AiAgroManager ManagerScript;
 
         /// <summary>
-        /// The first enabled instance is stored. A later enable destroys the stored instance's
-        /// component.
+        /// The first enabled instance is stored. A later instance destroys its own component.
         /// </summary>
         private void OnEnable()
         {
@@ -16,9 +15,9 @@ namespace IxvaVo
             {
                 ManagerScript = this;
             }
-            else
+            else if (ManagerScript != this)
             {
-                Destroy(ManagerScript);
+                Destroy(this);
             }
         }
 

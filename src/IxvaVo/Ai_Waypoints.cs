@@ -9,11 +9,11 @@ namespace IxvaVo
         public GameObject[] Nodes;
 
         /// <summary>
-        /// The first enabled container is stored. A later enable destroys the stored one.
+        /// The first enabled container is stored. A later container destroys itself.
         /// </summary>
         private void OnEnable()
         {
-            if (_Script == null) { _Script = this; } else { Destroy(_Script); }
+            if (_Script == null) { _Script = this; } else if (_Script != this) { Destroy(this); }
 
         }
     }

@@ -144,7 +144,7 @@ namespace IxvaVo
         }
         /// <summary>
         /// Reset while grounded; otherwise gravity accumulates per second. Once the value is at
-        /// -100 or below it drops back to 0.
+        /// -100 or below it is held at -100.
         /// </summary>
         void _ApplyGravity()
         {
@@ -161,7 +161,7 @@ namespace IxvaVo
                 }
                 else
                 {
-                    Y_Axis_Gravity = 0;
+                    Y_Axis_Gravity = -100f;
                 }
             }
         }

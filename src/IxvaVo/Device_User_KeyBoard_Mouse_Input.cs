@@ -67,9 +67,8 @@ namespace IxvaVo
             //
             inputCache.KB_HV[0] = (Mathf.Round(KeyBoard_horizontal_input_mag * 1000) / 1000);
             inputCache.KB_HV[1] = (Mathf.Round(KeyBoard_vertical_input_mag  * 1000) / 1000);
-            // X is kept in hundredths (0.1234 becomes 12), while Y is rounded back to units
-            // (0.12).
-            inputCache.Mouse[0] = Mathf.Round(rawMouseInput_Axis_X * 100);
+            // Both are rounded to two decimals, as MouseInput is (0.1234 becomes 0.12).
+            inputCache.Mouse[0] = (Mathf.Round(rawMouseInput_Axis_X * 100) / 100);
             inputCache.Mouse[1] = (Mathf.Round(rawMouseInput_Axis_Y * 100) / 100);
             // The packet is replaced by whatever the ability lookup returns, after the axes are
             // written.

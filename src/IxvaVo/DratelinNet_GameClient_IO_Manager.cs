@@ -57,10 +57,10 @@ namespace IxvaVo {
                 PkgReveived_Queue = new System.Collections.Generic.Queue<MelvoLor.DratelinNetEvent_UDP>( defaultSendRecieve_SequenceNo ),
             };
             Network_UDP_Packets_Recieved_Events = new System.Collections.Generic.Queue<MelvoLor.DratelinNetEvent_UDP>();
-            // Seconds between ticks; 0.8 s in sixty mode and 0.4 s in thirty mode, so the slower
-            // mode ticks more often.
-            udp60FPSTICK_RATE = (8.0f / 10.0f);
-            udp30FPSTICK_RATE = (4.0f / 10.0f);
+            // Seconds between ticks; 0.4 s in sixty mode and 0.8 s in thirty mode, so the lag
+            // mode sends less often.
+            udp60FPSTICK_RATE = (4.0f / 10.0f);
+            udp30FPSTICK_RATE = (8.0f / 10.0f);
             udpPingCoolDown = 0;
             FPS = 0;
             TickRate = 0;
@@ -263,17 +263,17 @@ namespace IxvaVo {
                 };
                 DeviceUser_Input_Udp_Send_Queue.Enqueue( nInputHolder );
             }
-            // Whenever this part runs, the first batch is full, so the loop returns at once and
-            // the input is not stored.
+            // The first batch is full here, so the input goes into the first later batch that
+            // still has room.
             bool isRaceConditionClear = false;
             if( DeviceUser_Input_Udp_Send_Queue.Count > 0 ){
                 foreach (var _inputActions_ in DeviceUser_Input_Udp_Send_Queue){
                     if( isRaceConditionClear == false ){
                         if( _inputActions_.inputs.Count < 4 ){
-                            DeviceUser_Input_Udp_Send_Queue.Peek().inputs.Enqueue( packetClass );
+                            _inputActions_.inputs.Enqueue( packetClass );
                             isRaceConditionClear = true;
                         }else{
-                            return;
+                            continue;
                         }
                     }
                 }

@@ -427,14 +427,22 @@ namespace IxvaVo
             }
             
             /// <summary>
-            /// This stops the fetch coroutine when the object is disabled, but the TCP listener
-            /// stays subscribed.
+            /// This stops the fetch coroutine when the object is disabled; the TCP listener is
+            /// released when the loader is destroyed.
             /// </summary>
             void OnDisable()
             {
                   if (loadlevel_Coroutine != null)
                   {
                         StopCoroutine(loadlevel_Coroutine);
+                  }
+            }
+
+            void OnDestroy()
+            {
+                  if (Dratelin_Net._Script != null)
+                  {
+                        Dratelin_Net._Script.tcpComponent.OnMelvoLorMessageReceived -= Tcp_Listener;
                   }
             }
       }

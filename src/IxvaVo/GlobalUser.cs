@@ -201,8 +201,8 @@ namespace IxvaVo
                         device_User_KeyBoard_Mouse_Input.inputCache.SNo = _Entity.IdentityData.Character.GameWorld_Location.BODY_LOCATION.Zone_Section_Number;
 
 
-                        // Movement runs on the input left over from the last frame, and
-                        // Update_Device_User_Input only refreshes it afterwards.
+                        // The input is read first, so movement runs on this frame's input.
+                        device_User_KeyBoard_Mouse_Input.Update_Device_User_Input();
                         if (_Entity.IdentityData.Character.Identity.CLASS == GameClassName.Fighter)
                         {
                               _Fighter_Class._Update();
@@ -212,7 +212,6 @@ namespace IxvaVo
                               device_User_CharacterController_Free_Movement._Update_Free_Movement_(device_User_KeyBoard_Mouse_Input.Keyboard_HorizontalVertical_Input.normalized);
                               device_User_CharacterController_Free_Movement._Animate();
                         }
-                        device_User_KeyBoard_Mouse_Input.Update_Device_User_Input();
                         _Barbarian_Class.Rage();
                         deviceUser_Network_Packets_Emitter.Add_Current_Emittable_Transform_Packet(device_User_KeyBoard_Mouse_Input.Keyboard_HorizontalVertical_Input.normalized);
                         _Network_Manager.Emit_Unreliably_UserInput(device_User_KeyBoard_Mouse_Input.inputCache);
@@ -366,6 +365,11 @@ namespace IxvaVo
                   UnSubscribe();
             }
 
+            void OnDestroy()
+            {
+                  UnSubscribe();
+            }
+
             #endregion
       }
       #region USER_BODY_SMALL_COMPONENTS
@@ -395,7 +399,7 @@ namespace IxvaVo
             public float jumpHeight = 50f;
 
             [Space(10)]
-            [ReadOnly_Utility] public float gravity = Physics.gravity.y;
+            [ReadOnly_Utility] public float gravity = -9.81f;
       }
       #endregion USER_BODY_SMALL_COMPONENTS
 }

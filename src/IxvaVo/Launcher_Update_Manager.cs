@@ -15,7 +15,7 @@ namespace IxvaVo
     /// <summary>
     /// Struct copy semantics matter: the TCP handler is bound to the boxed copy made at
     /// subscription, so flags set there (questExists) are not seen on the field held by
-    /// Launcher_Update_Manager.
+    /// Launcher_Update_Manager. The handler itself is kept on the field, so UnSubscribe removes it.
     /// </summary>
     [System.Serializable]
     public struct NPC_Update_Installer 
@@ -29,12 +29,18 @@ namespace IxvaVo
        [ReadOnly_Utility] public bool isCharacter_Body_Identity_Loaded;
        [ReadOnly_Utility] public bool isCharacter_Body_Endurance_Loaded;
        [ReadOnly_Utility] public bool isCharacter_Body_Movement_Stat_Loaded;
+        // The NPC IDs whose documents were requested, in request order; the queue is shared by
+        // every copy of this struct.
+        Queue<string> requested_NPC_IDs;
+        System.Action<string, DratelinNetEvent_TCP> tcp_Callback_Listener;
         public void Set_Default_Values() 
         {
-            // Subscribing through a struct method boxes this instance; UnSubscribe only removes
-            // the handler if it boxes an equal copy, so keep both calls on the same stored field.
+            // Subscribing through a struct method boxes this instance; the handler is stored so
+            // that UnSubscribe, called on the same stored field, removes that same handler.
+            requested_NPC_IDs = new Queue<string>();
+            tcp_Callback_Listener = TCP_Callback_Listener;
             Dratelin_Net._Script
-            .tcpComponent.OnMelvoLorMessageReceived += TCP_Callback_Listener;
+            .tcpComponent.OnMelvoLorMessageReceived += tcp_Callback_Listener;
         }
 
         /// <summary>
@@ -56,9 +62,9 @@ namespace IxvaVo
                 for (int i = 0; i< e.data()["update"]["NPC_IDs"].Count; i++)
                 {  Entity targetEntity;
                     var v = e.data()["update"]["NPC_IDs"][i].str;
-                    // Only the last ID in the loop survives here, so replies arriving after the
-                    // loop are all applied to that one NPC.
-                    Launcher_Update_Manager._Script.currentUpdate_Target_ID = v;
+                    // The replies come in request order, and each one is applied to the next ID
+                    // of this queue.
+                    requested_NPC_IDs.Enqueue(v);
 
                     if (!Launcher_Update_Manager._Script.gameWorld_Dictionaries.GameWorld_NPCEntities_Dictionary.ContainsKey(v))
                     {
@@ -90,12 +96,15 @@ namespace IxvaVo
             yield return null;    
         }
             /// <summary>
-            /// Handles each NPC_Data_Callback by matching its "_id" against "Chapter.Page" of the
-            /// current target's quests, e.g. chapter "2" and page "3" match "_id" "2.3".
+            /// Handles each NPC_Data_Callback for the next requested NPC by matching its "_id"
+            /// against "Chapter.Page" of that target's quests, e.g. chapter "2" and page "3" match
+            /// "_id" "2.3".
             /// </summary>
             private void TCP_Callback_Listener(string event_name, DratelinNetEvent_TCP e)
             { 
                 if (event_name == "NPC_Data_Callback") {
+
+                    if (requested_NPC_IDs.Count > 0) { Launcher_Update_Manager._Script.currentUpdate_Target_ID = requested_NPC_IDs.Dequeue(); }
 
                     // Drops the reply if the current target is not in the dictionary.
                     if(!Launcher_Update_Manager._Script.gameWorld_Dictionaries.GameWorld_NPCEntities_Dictionary.ContainsKey(Launcher_Update_Manager._Script.currentUpdate_Target_ID))
@@ -178,7 +187,7 @@ namespace IxvaVo
         public void UnSubscribe()
         {
             Dratelin_Net._Script
-            .tcpComponent.OnMelvoLorMessageReceived -= TCP_Callback_Listener;
+            .tcpComponent.OnMelvoLorMessageReceived -= tcp_Callback_Listener;
         }
 
     }
@@ -372,8 +381,8 @@ namespace IxvaVo
                   {
                
                        print(gameWorld_Dictionaries.Current_Update_Version + e.data()["meta_data"]["version"]);
-                        // A fresh installer each major reply; an earlier installer stays
-                        // subscribed because it is never unsubscribed here.
+                        // A fresh installer each major reply; the earlier one is unsubscribed first.
+                        npc_Update_Installer.UnSubscribe();
                         npc_Update_Installer = new NPC_Update_Installer();
                         npc_Update_Installer.Set_Default_Values();
                         StartCoroutine( npc_Update_Installer.Request_And_Install_NPC_Updates(e) );
@@ -393,13 +402,16 @@ namespace IxvaVo
             print(str);
         }
     /// <summary>
-    /// Unsubscribes both handlers before the final save.
+    /// Unsubscribes both handlers, when the network object is still there, before the final save.
     /// </summary>
     private void OnApplicationQuit() 
     { 
+      if (Dratelin_Net._Script != null)
+      {
        npc_Update_Installer.UnSubscribe();   
        Dratelin_Net._Script.
              tcpComponent.OnMelvoLorMessageReceived -= Tcp_Callback_Listener;
+      }
 
          Save_Game_Data();
     }

@@ -88,8 +88,7 @@ namespace IxvaVo
         public bool textLineTypingComplete;
 
         /// <summary>
-        /// A later copy destroys the registered component and leaves itself unregistered, so
-        /// _Script becomes null until another copy is enabled.
+        /// The first enabled copy is registered; a later copy destroys itself.
         /// </summary>
         private void OnEnable()
         {
@@ -97,9 +96,9 @@ namespace IxvaVo
             {
                 _Script = this;
             }
-            else
+            else if (_Script != this)
             {
-                Destroy(_Script);
+                Destroy(this);
             }
         }
 

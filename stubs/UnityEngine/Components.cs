@@ -251,8 +251,3 @@ public class CharacterController : Component
         return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
     }
 }
-
-public static class Physics
-{
-    public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-}

@@ -531,7 +531,6 @@ internal static class Engine
         Time.deltaTime = 0f;
         Time.frameCount = 0;
         Time.fixedDeltaTime = 0.02f;
-        Physics.gravity = new Vector3(0f, -9.81f, 0f);
         Input.Clear();
         PlayerPrefs.DropCache();
         SceneManager.pendingLoad = null;
