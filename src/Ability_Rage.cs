@@ -9,10 +9,10 @@ public struct Ability_Rage : iAbility_Action
     public Animator caster_animator;
 
     /// <summary>
-    /// Despite the name, this holds the Time.time at which the cast ends, or 0 when not casting.
+    /// The Time.time at which the cast ends, or 0 when not casting.
     /// </summary>
     [Tooltip("the state of the animation as it is being played/casted")]
-    public float animation_castDuration;
+    public float animation_castEndTime;
 
     [Tooltip("The normal length of the animation-Normally 1f.")]
     public float animation_Default_Length;
@@ -52,7 +52,7 @@ public struct Ability_Rage : iAbility_Action
                 coolDownDuration = 2f;
             }
 
-            if(Time.time > animation_castDuration)
+            if(Time.time > animation_castEndTime)
             {
                 // Resumes an animator that was paused at speed 0, because otherwise the clip would
                 // not advance.
@@ -64,7 +64,7 @@ public struct Ability_Rage : iAbility_Action
                 caster_animator.Play("Ability_Rage", 9, 0f);
 
                 // For example, at Time.time 10 with length 1, the cast ends after time 11.
-                animation_castDuration = Time.time + animation_Default_Length;
+                animation_castEndTime = Time.time + animation_Default_Length;
 
                 isCasting = true;
             }
@@ -78,14 +78,14 @@ public struct Ability_Rage : iAbility_Action
     {
         if(isCasting == true)
         {
-            if(animation_castDuration < Time.time)
+            if(animation_castEndTime < Time.time)
             {
                 //We Stop the Animation...
                 caster_animator.Play("New State", 9, 0f);
 
-                Debug.Log("T" + string.Format("{0} castDuration {1}", Time.time, animation_castDuration));
+                Debug.Log("T" + string.Format("{0} castDuration {1}", Time.time, animation_castEndTime));
 
-                animation_castDuration = 0;
+                animation_castEndTime = 0;
 
                 isCasting = false;
             }

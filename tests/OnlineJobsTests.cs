@@ -258,13 +258,13 @@ public class OnlineJobsTests : GameTest
         Barbarian_Class barbarian = alice._Barbarian_Class;
         Assert.True(barbarian.rage.isCasting);
         Assert.Equal("Ability_Rage", animator.GetCurrentState(9));
-        float castEnd = barbarian.rage.animation_castDuration;
+        float castEnd = barbarian.rage.animation_castEndTime;
 
         StandIn.ReleaseKey(KeyCode.R);
         Frames(10);
         StandIn.PressKey(KeyCode.R);
         Frames(1);
-        Assert.Equal(castEnd, barbarian.rage.animation_castDuration);
+        Assert.Equal(castEnd, barbarian.rage.animation_castEndTime);
 
         Frames(50);
         Assert.False(barbarian.rage.isCasting);

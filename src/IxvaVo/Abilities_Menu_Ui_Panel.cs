@@ -78,13 +78,13 @@ namespace IxvaVo
         public void onMouseDrag(BaseEventData data)
         {
             // The cast throws unless the event carries pointer data.
-            PointerEventData d = (PointerEventData)data;
-            Vector2 testvec;
+            PointerEventData pointerData = (PointerEventData)data;
+            Vector2 localPoint;
 
             // Converts the pointer's screen point to a canvas-local point, then to world space, to
             // place the panel.
-            UnityEngine.RectTransformUtility.ScreenPointToLocalPointInRectangle(UiManager._Script.canvas.transform as RectTransform, d.position, UiManager._Script.canvas.worldCamera, out testvec);
-            AbilitiesMenuPanel.transform.position = UiManager._Script.canvas.transform.TransformPoint(testvec);
+            UnityEngine.RectTransformUtility.ScreenPointToLocalPointInRectangle(UiManager._Script.canvas.transform as RectTransform, pointerData.position, UiManager._Script.canvas.worldCamera, out localPoint);
+            AbilitiesMenuPanel.transform.position = UiManager._Script.canvas.transform.TransformPoint(localPoint);
         }
     }
 }

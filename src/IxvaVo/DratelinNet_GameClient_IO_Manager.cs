@@ -9,8 +9,8 @@ namespace IxvaVo {
     [System.Serializable]
     public struct DratelinNet_GameClient_IO_Manager {
         GlobalUser thisGlobalUser;
-        bool bl;
-        public bool Connected { readonly get { return bl; } set { bl = value; } }
+        bool connected;
+        public bool Connected { readonly get { return connected; } set { connected = value; } }
         [MelvoLor.Utility.ReadOnly_Utility]
         public MelvoLor.NeverRageGameClient_FPS client_FPS;
         [MelvoLor.Utility.ReadOnly_Utility]
@@ -215,12 +215,12 @@ namespace IxvaVo {
                 // The loop runs SS_Sz times, reading indices 1 to SS_Sz; only odd ones are used.
                 for (int i = 0; i < nPkg.data()["SS_Sz"].f; i ++)
                 {
-                    int i_i = (i + 1 );
-                        if( i_i % 2 == 1 ){ 
-                            if( nPkg.data()["SnapShot_Array"][(int)i_i] != null ){
-                                string nPublic_ID = nPkg.data()["SnapShot_Array"][(int)i_i]["Public_ID"].str;
+                    int snapShotIndex = (i + 1 );
+                        if( snapShotIndex % 2 == 1 ){ 
+                            if( nPkg.data()["SnapShot_Array"][snapShotIndex] != null ){
+                                string nPublic_ID = nPkg.data()["SnapShot_Array"][snapShotIndex]["Public_ID"].str;
                                     if( GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary.ContainsKey(nPublic_ID) ){
-                                        float PosHistorySize = nPkg.data()["SnapShot_Array"][(int)i_i]["PosH_Sz"].f;
+                                        float PosHistorySize = nPkg.data()["SnapShot_Array"][snapShotIndex]["PosH_Sz"].f;
                                         // Appends every position in the entry's history to that
                                         // user's queue, oldest first as sent.
                                         for (int y = 0; y < PosHistorySize; y++)
@@ -228,9 +228,9 @@ namespace IxvaVo {
                                             GameWorld._Script.DataBase.GameWorld_UsersEntities_Dictionary[nPublic_ID]._Network_Listener._Current_Entity_SnapShotData.Pos_History.Enqueue(
                                                 #region PosHistory Info Packet
                                                 new Vector3( 
-                                                    nPkg.data()["SnapShot_Array"][(int)i_i]["Pos_History"][(int)y][0].f,
-                                                    nPkg.data()["SnapShot_Array"][(int)i_i]["Pos_History"][(int)y][1].f,
-                                                    nPkg.data()["SnapShot_Array"][(int)i_i]["Pos_History"][(int)y][2].f
+                                                    nPkg.data()["SnapShot_Array"][snapShotIndex]["Pos_History"][y][0].f,
+                                                    nPkg.data()["SnapShot_Array"][snapShotIndex]["Pos_History"][y][1].f,
+                                                    nPkg.data()["SnapShot_Array"][snapShotIndex]["Pos_History"][y][2].f
                                                 )
                                                 #endregion
                                             );
@@ -265,13 +265,13 @@ namespace IxvaVo {
             }
             // The first batch is full here, so the input goes into the first later batch that
             // still has room.
-            bool isRaceConditionClear = false;
+            bool isInputQueued = false;
             if( DeviceUser_Input_Udp_Send_Queue.Count > 0 ){
                 foreach (var _inputActions_ in DeviceUser_Input_Udp_Send_Queue){
-                    if( isRaceConditionClear == false ){
+                    if( isInputQueued == false ){
                         if( _inputActions_.inputs.Count < 4 ){
                             _inputActions_.inputs.Enqueue( packetClass );
-                            isRaceConditionClear = true;
+                            isInputQueued = true;
                         }else{
                             continue;
                         }

@@ -19,7 +19,7 @@ namespace IxvaVo
         public User_Character_Inpector_Model_Viewer_Camera user_Character_Inpector_Model_Viewer_Camera;
 
 
-        GameObject b;
+        GameObject boneMarker;
 
         /// <summary>
         /// Needs thisGlobalUser; without it, it prints and no listener is created.
@@ -42,17 +42,17 @@ namespace IxvaVo
             {
                 if (thisGlobalUser.animator != null && thisGlobalUser.isSpawn_Completed)
                 {
-                    if (b == null)
+                    if (boneMarker == null)
                     {
                         if (thisGlobalUser.animator.avatar != null)
                         {
-                            b = new GameObject();
-                            b.transform.name = "BONE";
-                            Transform HeadPos = thisGlobalUser.animator.GetBoneTransform(HumanBodyBones.LeftToes);
-                            b.transform.position = HeadPos.position;
+                            boneMarker = new GameObject();
+                            boneMarker.transform.name = "BONE";
+                            Transform leftToes = thisGlobalUser.animator.GetBoneTransform(HumanBodyBones.LeftToes);
+                            boneMarker.transform.position = leftToes.position;
                             // Parenting after placing keeps the marker at the bone's position as
                             // it animates.
-                            b.transform.SetParent(HeadPos);
+                            boneMarker.transform.SetParent(leftToes);
                         }
                     }
                 }

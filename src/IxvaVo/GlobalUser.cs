@@ -191,7 +191,7 @@ namespace IxvaVo
             {
                   if (isSpawn_Completed && isDeviceUser  && _Network_Manager.Connected)
                   {
-                        #region UPDATE USERINPUT923
+                        #region UPDATE USERINPUT
                         // The input cache is stamped every frame, so a change of zone or section
                         // shows up in the next packet.
                         device_User_KeyBoard_Mouse_Input.inputCache._id = _Entity.IdentityData.ID;
@@ -252,7 +252,7 @@ namespace IxvaVo
 
                   print("Device user Spawn-Process-Complete");
             }
-            #endregion USER_EVENT_CALLBACKS
+            #endregion USER_NETWORK_PACKET_RECEIVED_METHODS
 
             #region GLOBAL_USER_COMPONENT_INITIALIZATION_METHODS
 

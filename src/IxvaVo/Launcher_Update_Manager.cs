@@ -61,12 +61,12 @@ namespace IxvaVo
             {
                 for (int i = 0; i< e.data()["update"]["NPC_IDs"].Count; i++)
                 {  Entity targetEntity;
-                    var v = e.data()["update"]["NPC_IDs"][i].str;
+                    var npcID = e.data()["update"]["NPC_IDs"][i].str;
                     // The replies come in request order, and each one is applied to the next ID
                     // of this queue.
-                    requested_NPC_IDs.Enqueue(v);
+                    requested_NPC_IDs.Enqueue(npcID);
 
-                    if (!Launcher_Update_Manager._Script.gameWorld_Dictionaries.GameWorld_NPCEntities_Dictionary.ContainsKey(v))
+                    if (!Launcher_Update_Manager._Script.gameWorld_Dictionaries.GameWorld_NPCEntities_Dictionary.ContainsKey(npcID))
                     {
                         // New NPCs use the server ID as both NAME and ID; the list capacity of 5
                         // only pre-sizes and does not limit quest count.
@@ -79,7 +79,7 @@ namespace IxvaVo
                     }else 
                     {
                         Launcher_Update_Manager._Script.Write(string.Format(" "+ e.data()["update"]["NPC_IDs"][i].str + " ALREADY EXISTS"));
-                        targetEntity = Launcher_Update_Manager._Script.gameWorld_Dictionaries.GameWorld_NPCEntities_Dictionary[v];
+                        targetEntity = Launcher_Update_Manager._Script.gameWorld_Dictionaries.GameWorld_NPCEntities_Dictionary[npcID];
                     }
 
                     request_packet_.event_name = "GameClient_GameBook_Message";

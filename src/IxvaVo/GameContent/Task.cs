@@ -63,8 +63,8 @@ namespace IxvaVo.GameContent
                 if( key == taskActionKeys[i].keyToBePressed && isPasscodeArray != 1 && taskActionKeys[i].isDone == 0){
                     taskActionKeys[i].isDone = 1;
                     int completion = 0;
-                    foreach( TaskActionKey key1 in taskActionKeys ){
-                        if( key1.isDone == 1 ){
+                    foreach( TaskActionKey actionKey in taskActionKeys ){
+                        if( actionKey.isDone == 1 ){
                             completion ++;
                         }
                     }
