@@ -35,13 +35,13 @@ namespace IxvaVo
 
 
         /// <summary>
-        /// Fields assigned before line 487 are carried in the copy stored on the user.
+        /// Fields assigned before the copy is stored on the user are carried in it.
         /// </summary>
         public void Set_Default_Values(GlobalUser globalUser)
         {
             inputCache = new DratelinNet_UDP_GlobalUserInput_Packet();
             //
-            Mouse_Input_Sensitivity = new Vector2(1, 1);
+            Mouse_Input_Sensitivity = Vector2.one;
             thisGlobalUser = globalUser;
             thisGlobalUser.device_User_KeyBoard_Mouse_Input = this;
             //

@@ -107,10 +107,9 @@ namespace IxvaVo {
         /// </summary>
         public void CalculateRTT( System.DateTime dateTime ){
 
-            string rrt_datetime_calculator = (dateTime - currentPingTime).TotalMilliseconds.ToString();
             // Goes through the current-culture string form of the number; parsing fails where the
             // decimal mark differs.
-            udpRTT = float.Parse(rrt_datetime_calculator);          
+            udpRTT = float.Parse((dateTime - currentPingTime).TotalMilliseconds.ToString());
             Debug.Log( ((dateTime) - currentPingTime).TotalMilliseconds.ToString() );
             
             // calculating the FPS algo

@@ -198,7 +198,7 @@ namespace IxvaVo
    
                         // The bar goes 0, then 0.5, then 1 over 2.5 seconds, to show progress
                         // rather than measure it.
-                        loadingProgressBar.value += 0.5f; ;
+                        loadingProgressBar.value += 0.5f;
 
                         yield return new WaitForSeconds(2.5f);
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-namespace IxvaVo {
-}
 [System.Serializable]
 public struct Character_Identity_Template_Class
 {
